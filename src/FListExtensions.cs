@@ -61,16 +61,16 @@ public static class FListExtensions
     /// <returns></returns>
     public static FList<T> Distinct<T>(this FList<T> list, IEqualityComparer<T> comparer)
     {
-        // The first occurrence is kept: the tail is deduplicated first, and the head is added only
-        // if it does not appear there. [1,2,1] gives [1,2]. The cost is quadratic.
+        // The first occurrence is kept: the head stays, and its later duplicates are removed from
+        // the tail before the tail is deduplicated. [1,2,1] gives [1,2]. The cost is quadratic.
         if (list.IsEmpty)
         {
             return FList<T>.Empty;
         }
 
-        var unique = Distinct(list.Tail, comparer);
+        var unique = Distinct(list.Tail.RemoveAll(item => comparer.Equals(item, list.Head)), comparer);
 
-        return unique.Contains(list.Head, comparer) ? unique : unique.Cons(list.Head);
+        return unique.Cons(list.Head);
     }
 
     /// <summary>

@@ -47,6 +47,8 @@ public class FListTests
         FList<int> products = from x in list where x > 2 from y in (FList<int>)[10, 100] select x * y;
         Assert.Equal([30, 300, 40, 400], products);
         Assert.Equal([2, 4, 2, 6, 8], list.Select(x => x * 2));
+        Assert.Equal([1, 2, 3, 4], list.Distinct());
+        Assert.Equal(["a", "B"], ((FList<string>)["a", "B", "A", "b"]).Distinct(StringComparer.OrdinalIgnoreCase));
         Assert.Equal(5, list.Count());
         Assert.Equal([1, 2, 1, 3, 4, 5], list.Concat([5]));
         Assert.Equal([2, 1, 3, 4], list.Remove(1));
