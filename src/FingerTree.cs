@@ -64,10 +64,10 @@ public class FingerTree<T> : IEnumerable<T>
 
         if (overflow.IsEmpty == false)
         {
-            // Spilled items become the front of a new subtree that is joined onto the existing
-            // middle.
+            // Spilled items become the front of a new subtree that is joined before the existing
+            // middle, since they are newer than every item there.
             var mid = middle == null ? new FingerTree<T>(overflow, null, FList<T>.Empty) :
-                        middle.Concat(new FingerTree<T>(overflow, null, FList<T>.Empty));
+                        new FingerTree<T>(overflow, null, FList<T>.Empty).Concat(middle);
             return new FingerTree<T>(newFront, mid, rear);
         }
         // No spill, so the list with the new item is used directly; newFront would be the same
@@ -142,10 +142,10 @@ public class FingerTree<T> : IEnumerable<T>
         {
             return this;
         }
-        // This tree's rear is pushed into its middle, and the result keeps this front and takes
-        // the other tree's rear.
-        var mid = middle == null ? new FingerTree<T>(rear, null, FList<T>.Empty) :
-                    middle.Concat(new FingerTree<T>(rear, null, FList<T>.Empty));
+        // This tree's rear, turned back into insertion order, and the other tree's front and middle
+        // go after this middle; the result keeps this front and takes the other tree's rear.
+        var joined = new FingerTree<T>(rear.Reverse().AddRangeLast(other.front), other.middle, FList<T>.Empty);
+        var mid = middle == null ? joined : middle.Concat(joined);
         return new FingerTree<T>(front, mid, other.rear);
     }
 
