@@ -8,13 +8,14 @@ public class FingerTreeTests
     [Fact]
     public void UseADeque()
     {
+        var last = Last(Enumerable.Range(1, 12));
         var first = Enumerable.Range(1, 12).Aggregate(FingerTree<int>.Empty, (tree, value) => tree.AddFirst(value));
         var a = FingerTree<int>.Empty.AddLast(1).AddLast(2).AddLast(3);
         var b = FingerTree<int>.Empty.AddLast(4).AddFirst(0).AddLast(5);
         var joined = Last(Enumerable.Range(1, 10)).Concat(Last(Enumerable.Range(11, 10)));
 
-        Assert.Equal(Enumerable.Range(1, 12), Last(Enumerable.Range(1, 12)));
-        Assert.Equal(12, Last(Enumerable.Range(1, 12)).Count);
+        Assert.Equal(Enumerable.Range(1, 12), last);
+        Assert.Equal(12, last.Count);
         Assert.Equal(Enumerable.Range(1, 12).Reverse(), first);
         Assert.Equal([1, 2, 3, 0, 4, 5], a.Concat(b));
         Assert.Equal(Enumerable.Range(1, 20), joined);
