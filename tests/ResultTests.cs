@@ -36,9 +36,9 @@ public class ResultTests
         Assert.Equal("Ok(7)", Result<int>.Ok(() => 7).ToString());
 
         Assert.Equal(["boom", "error boom", "async error", "tap 2", "finally", "async on failure", "async finally"], log);
-        Assert.Same(Boom, failed.Map(x => x * 2).Match<Exception?>(_ => null, e => e));
+        Assert.Same(Boom, failed.Map(x => x * 2).Error);
         Assert.IsType<OperationCanceledException>(
-            (await two.Bind(x => Async(Ok(x)), Cancelled)).Match<Exception?>(_ => null, e => e));
+            (await two.Bind(x => Async(Ok(x)), Cancelled)).Error);
     }
 
     [Fact]
@@ -48,13 +48,13 @@ public class ResultTests
         Result<int> failed = Boom;
         var calls = 0;
 
-        Assert.Same(Boom, failed.Bind(x => { calls++; return Ok(x); }).Match<Exception?>(_ => null, e => e));
-        Assert.Same(Boom, (await failed.Bind(x => { calls++; return Async(Ok(x)); })).Match<Exception?>(_ => null, e => e));
+        Assert.Same(Boom, failed.Bind(x => { calls++; return Ok(x); }).Error);
+        Assert.Same(Boom, (await failed.Bind(x => { calls++; return Async(Ok(x)); })).Error);
         Assert.IsType<OperationCanceledException>(
-            (await failed.Bind(x => Async(Ok(x)), Cancelled)).Match<Exception?>(_ => null, e => e));
+            (await failed.Bind(x => Async(Ok(x)), Cancelled)).Error);
         Assert.IsType<OperationCanceledException>(
-            (await two.OnFailure(e => { calls++; return Task.CompletedTask; }, Cancelled)).Match<Exception?>(_ => null, e => e));
-        Assert.Same(Boom, failed.Map(Ok(3), (a, b) => a + b).Match<Exception?>(_ => null, e => e));
+            (await two.OnFailure(e => { calls++; return Task.CompletedTask; }, Cancelled)).Error);
+        Assert.Same(Boom, failed.Map(Ok(3), (a, b) => a + b).Error);
         Assert.Equal("other", two.Map(Failure<int>(new Exception("other")), (a, b) => a + b).Match(_ => "", e => e.Message));
         Assert.Equal(0, calls);
     }
@@ -103,9 +103,9 @@ public class ResultTests
             yield return Boom;
         }
 
-        Assert.Same(second, Results().Sequence().Match<Exception?>(_ => null, e => e));
+        Assert.Same(second, Results().Sequence().Error);
         Assert.Equal(2, enumerated);
-        Assert.Same(Boom, new[] { Ok<IEnumerable<int>>([1]), Boom, second }.Aggregate().Match<Exception?>(_ => null, e => e));
+        Assert.Same(Boom, new[] { Ok<IEnumerable<int>>([1]), Boom, second }.Aggregate().Error);
         Assert.Equal([1, 2], new[] { Ok(1), Ok(2) }.Sequence().Match(x => x, _ => []));
         Assert.Empty(Array.Empty<Result<int>>().Sequence().Match(x => x, _ => [1]));
     }
@@ -117,9 +117,9 @@ public class ResultTests
         Exception? reported = null;
 
         var bound = await faulted.Bind(x => Ok(x), Cancelled);
-        Assert.IsType<OperationCanceledException>(bound.Match<Exception?>(_ => null, e => e));
-        Assert.IsType<OperationCanceledException>((await faulted.Map(x => x, Cancelled)).Match<Exception?>(_ => null, e => e));
-        Assert.IsType<OperationCanceledException>((await faulted.Tap(x => { }, Cancelled)).Match<Exception?>(_ => null, e => e));
+        Assert.IsType<OperationCanceledException>(bound.Error);
+        Assert.IsType<OperationCanceledException>((await faulted.Map(x => x, Cancelled)).Error);
+        Assert.IsType<OperationCanceledException>((await faulted.Tap(x => { }, Cancelled)).Error);
 
         await Assert.ThrowsAsync<InvalidOperationException>(
             () => faulted.MatchError(e => { reported = e; return Task.CompletedTask; }, Cancelled));
@@ -135,21 +135,21 @@ public class ResultTests
         void Fail() => throw Boom;
 
         Assert.Equal("Ok(3)", TryCatch(() => int.Parse("3")).ToString());
-        Assert.IsType<FormatException>(TryCatch(() => int.Parse("x")).Match<Exception?>(_ => null, e => e));
+        Assert.IsType<FormatException>(TryCatch(() => int.Parse("x")).Error);
         Assert.Equal("Ok(())", TryCatch(() => { calls++; }).ToString());
-        Assert.Same(Boom, TryCatch(Fail).Match<Exception?>(_ => null, e => e));
+        Assert.Same(Boom, TryCatch(Fail).Error);
         Assert.Equal("Ok(4)", (await TryCatch(() => Task.FromResult(4))).ToString());
         Assert.Equal("Ok(5)", (await TryCatch(() => Async(Ok(5)))).ToString());
-        Assert.Same(Boom, (await TryCatch(async () => { await Task.Yield(); calls++; throw Boom; })).Match<Exception?>(_ => null, e => e));
-        Assert.Same(Boom, (await TryCatch(() => Task.FromException<int>(Boom), CancellationToken.None)).Match<Exception?>(_ => null, e => e));
-        Assert.Same(Boom, (await TryCatch<int>(() => throw Boom, CancellationToken.None)).Match<Exception?>(_ => null, e => e));
+        Assert.Same(Boom, (await TryCatch(async () => { await Task.Yield(); calls++; throw Boom; })).Error);
+        Assert.Same(Boom, (await TryCatch(() => Task.FromException<int>(Boom), CancellationToken.None)).Error);
+        Assert.Same(Boom, (await TryCatch<int>(() => throw Boom, CancellationToken.None)).Error);
         Assert.Equal("Ok(())", (await TryCatch(() => { calls++; return Task.CompletedTask; }, CancellationToken.None)).ToString());
-        Assert.Same(Boom, (await TryCatch((Func<Task>)(() => throw Boom))).Match<Exception?>(_ => null, e => e));
+        Assert.Same(Boom, (await TryCatch((Func<Task>)(() => throw Boom))).Error);
         Assert.Equal(3, calls);
 
-        Assert.IsType<OperationCanceledException>((await TryCatch(() => { calls++; return Task.FromResult(1); }, Cancelled)).Match<Exception?>(_ => null, e => e));
-        Assert.IsType<OperationCanceledException>((await TryCatch(() => { calls++; return Async(Ok(1)); }, Cancelled)).Match<Exception?>(_ => null, e => e));
-        Assert.IsType<OperationCanceledException>((await TryCatch(() => { calls++; return Task.CompletedTask; }, Cancelled)).Match<Exception?>(_ => null, e => e));
+        Assert.IsType<OperationCanceledException>((await TryCatch(() => { calls++; return Task.FromResult(1); }, Cancelled)).Error);
+        Assert.IsType<OperationCanceledException>((await TryCatch(() => { calls++; return Async(Ok(1)); }, Cancelled)).Error);
+        Assert.IsType<OperationCanceledException>((await TryCatch(() => { calls++; return Task.CompletedTask; }, Cancelled)).Error);
         Assert.Equal(3, calls);
     }
 }
