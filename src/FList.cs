@@ -27,8 +27,7 @@ public static class FList
         var result = FList<T>.Empty;
         if (values.Length != 0)
         {
-            int i;
-            for (i = values.Length - 1; i >= 0; i--)
+            for (var i = values.Length - 1; i >= 0; i--)
             {
                 result = result.Cons(values[i]);
             }
@@ -79,7 +78,7 @@ public sealed class FList<T> : IEquatable<FList<T>>, IEnumerable<T>
     /// <summary>
     /// A single empty instance is shared by every empty list of this element type.
     /// </summary>
-    private static readonly Lazy<FList<T>> _lazy = new(() => new FList<T>());
+    private static readonly Lazy<FList<T>> _empty = new(() => new FList<T>());
 
     /// <summary>
     /// Null only in the empty instance; nonempty nodes always point at a list, ending in the shared
@@ -204,7 +203,7 @@ public sealed class FList<T> : IEquatable<FList<T>>, IEnumerable<T>
     /// <summary>
     /// Создает пустой список
     /// </summary>
-    public static FList<T> Empty => _lazy.Value;
+    public static FList<T> Empty => _empty.Value;
 
     /// <summary>
     /// Перечислитель

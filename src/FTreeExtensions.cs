@@ -47,9 +47,9 @@ internal static class FTreeExtensions
         }
 
         FList<T> reversedResult = FList<T>.Empty;
-        for (FList<T> racer = result; !racer.IsEmpty; racer = racer.Tail)
+        for (FList<T> node = result; !node.IsEmpty; node = node.Tail)
         {
-            reversedResult = reversedResult.Cons(racer.Head);
+            reversedResult = reversedResult.Cons(node.Head);
         }
         return reversedResult;
     }
