@@ -19,6 +19,6 @@ public sealed class FListJsonConverterFactory : JsonConverterFactory
         // The single generic argument of FList is the element type.
         var type = typeToConvert.GetGenericArguments()[0];
 
-        return (JsonConverter?)Activator.CreateInstance(typeof(FListJsonConverter<>).MakeGenericType(type))!;
+        return (JsonConverter?)Activator.CreateInstance(typeof(FListJsonConverter<>).MakeGenericType(type));
     }
 }

@@ -162,7 +162,7 @@ public class FingerTree<T> : IEnumerable<T>
         // The middle is a whole tree and is enumerated recursively between front and rear.
         if (middle != null)
         {
-            foreach (var item in middle!)
+            foreach (var item in middle)
             {
                 yield return item;
             }

@@ -14,7 +14,7 @@ public static class OptionExtensions
   /// <typeparam name="TValue">The type of the value in the task.</typeparam>
   /// <returns>A Task containing an Option created from the task's result.</returns>
   public static async Task<Option<TValue>> AsOption<TValue>(this Task<TValue> task) =>
-    (Option<TValue>)await task.ConfigureAwait(false);
+    await task.ConfigureAwait(false);
 
   /// <summary>
   /// Converts a Task containing a nullable value into a Task containing an Option.
@@ -54,7 +54,7 @@ public static class OptionExtensions
   /// An Option created from the value.
   /// </returns>
   public static Option<TValue> AsOption<TValue>(this TValue value) =>
-    (Option<TValue>)value;
+    value;
 
   /// <summary>
   /// Both the Option task and the branch task are awaited, so the result is the branch's value, not
@@ -498,7 +498,7 @@ public static class OptionExtensions
   /// </summary>
   public static Task<Option<T>> Where<T>(this Option<T> @this, Func<T, Task<bool>> predicate) =>
     @this.Match(async t => await predicate(t).ConfigureAwait(false)
-        ? (Option<T>)@this
+        ? @this
         : Prelude.None,
       () => Task.FromResult<Option<T>>(Prelude.None));
 
